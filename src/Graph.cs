@@ -554,8 +554,8 @@ public class Graph : MonoBehaviour
     public void ReloadGraph()
     {
         // Nodes are cleared before reloading so ids missing from the new file do not carry over.
-        // Their old visuals are not in the dictionary any more, so ClearVisuals will not destroy
-        // them.
+        // Their old visuals are destroyed first, while the dictionary still holds them.
+        ClearVisuals();
         nodes.Clear();
         LoadGraphFromFile();
         GenerateVisuals();
@@ -597,17 +597,6 @@ public class Graph : MonoBehaviour
         int stoneType = isBlackTurn ? -1 : 1; // -1 = black, 1 = white
         int opposingStoneType = isBlackTurn ? 1 : -1;
 
-        // The turn label changes before legality is known. A suicide move returns below without
-        // switching turns, so the label can name the wrong player.
-        if (isBlackTurn)
-        {
-            textMeshPro.text = "White's Turn";
-        }
-        else
-        {
-            textMeshPro.text = "Black's Turn";
-        }
-        
         // Place the stone (temporarily for checking)
         node.nodeType = stoneType;
         
@@ -646,6 +635,15 @@ public class Graph : MonoBehaviour
         
         // Update visual
         UpdateNodeVisual(node);
+        
+        if (isBlackTurn)
+        {
+            textMeshPro.text = "White's Turn";
+        }
+        else
+        {
+            textMeshPro.text = "Black's Turn";
+        }
         
         // Switch turns
         isBlackTurn = !isBlackTurn;
@@ -842,6 +840,8 @@ public class Graph : MonoBehaviour
         }
         
         isBlackTurn = true;
+        blackPrisoners = 0;
+        whitePrisoners = 0;
         Debug.Log("Board reset - Black to move");
     }
     
