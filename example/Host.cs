@@ -18,8 +18,6 @@ public static class Host
             if (Console.IsInputRedirected)
                 Console.WriteLine("> " + line);
             Run(graph, line.Trim());
-            for (int i = 0; i < 60; i++)
-                Frame(graph);
         }
     }
 
@@ -142,6 +140,9 @@ public static class Host
         {
             Console.WriteLine(Commands);
         }
+        // Enough frames for the camera to settle.
+        for (int i = 0; i < 60; i++)
+            Frame(graph);
     }
 
     static void Show(Graph graph)
