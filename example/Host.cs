@@ -23,6 +23,7 @@ public static class Host
 
     public static Graph BuildScene()
     {
+        // A scene built again (as the tests do) starts empty.
         foreach (GameObject old in UnityEngine.Object.FindObjectsOfType<GameObject>())
             UnityEngine.Object.DestroyImmediate(old);
 
@@ -47,7 +48,7 @@ public static class Host
     }
 
     // One Update with the given touches; the one-frame mouse states end with the frame.
-    public static void Frame(Graph graph, params Touch[] touches)
+    static void Frame(Graph graph, params Touch[] touches)
     {
         Input.touches = touches;
         graph.gameObject.SendMessage("Update");
