@@ -55,7 +55,6 @@ public static class Host
         Input.leftButtonPressed = false;
         Input.leftButtonReleased = false;
         Input.scrollWheel = 0f;
-        Input.touches = new Touch[0];
     }
 
     static Vector2 Point(float x, float y)
@@ -146,13 +145,19 @@ public static class Host
             Frame(graph);
     }
 
+    // The live node objects in id order.
+    public static GameObject[] NodeObjects()
+    {
+        return UnityEngine.Object.FindObjectsOfType<GameObject>()
+            .Where(gameObject => gameObject.name.StartsWith("Node_"))
+            .OrderBy(gameObject => int.Parse(gameObject.name.Substring(5)))
+            .ToArray();
+    }
+
     static void Show(Graph graph)
     {
         Console.WriteLine("Label: " + graph.textMeshPro.text.Replace("\n", " | "));
-        var nodes = UnityEngine.Object.FindObjectsOfType<GameObject>()
-            .Where(gameObject => gameObject.name.StartsWith("Node_"))
-            .OrderBy(gameObject => int.Parse(gameObject.name.Substring(5)));
-        foreach (GameObject node in nodes)
+        foreach (GameObject node in NodeObjects())
             Console.WriteLine($"{node.name} {node.tag} {node.transform.position}");
         LineRenderer[] edges = UnityEngine.Object.FindObjectsOfType<LineRenderer>();
         Console.WriteLine($"Edges: {edges.Length}" + (edges.Length > 0 ? $" (width {edges[0].startWidth})" : ""));

@@ -85,9 +85,9 @@ public class GameObject : Object
         bool received = false;
         foreach (Component component in components.ToArray())
         {
-            MethodInfo method = component is MonoBehaviour
-                ? component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)
-                : null;
+            if (!(component is MonoBehaviour))
+                continue;
+            MethodInfo method = component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
             if (method != null)
             {
                 method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
@@ -131,8 +131,9 @@ public class Transform : Component
     public void LookAt(Vector3 worldPosition)
     {
         Vector3 direction = worldPosition - position;
-        if (direction.magnitude > 0f)
-            forward = direction * (1f / direction.magnitude);
+        float length = direction.magnitude;
+        if (length > 0f)
+            forward = direction * (1f / length);
     }
 }
 

@@ -13,12 +13,13 @@ public class GraphTests
     static readonly string Row = string.Concat(Enumerable.Range(0, 7).Select(i =>
         $"{i},{i},0,0,0" + (i > 0 ? $",{i - 1}" : "") + (i < 6 ? $",{i + 1}" : "") + "\n"));
 
-    static Graph Start(string board)
+    static Graph Start(string board, Action<Graph> setUp = null)
     {
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
         File.WriteAllText(path, board);
         Graph graph = Host.BuildScene();
         graph.graphFileName = path;
+        setUp?.Invoke(graph);
         graph.gameObject.SendMessage("Start");
         return graph;
     }
@@ -34,11 +35,6 @@ public class GraphTests
         return GameObject.Find("Node_" + id).tag;
     }
 
-    static GameObject[] NodeObjects()
-    {
-        return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(node => node.name.StartsWith("Node_")).ToArray();
-    }
-
     static float CameraDistance(Vector3 centre)
     {
         return (Camera.main.transform.position - centre).magnitude;
@@ -49,7 +45,7 @@ public class GraphTests
     {
         Start("# id,x,y,z,type\n\n0,0,0,0,-1,1\n1,1.5,0,0,1,0\n2,2,0\n3,x,0,0,0\n1,1,2,3,0,0\n");
 
-        Assert.Equal(new[] { "Node_0", "Node_1" }, NodeObjects().Select(node => node.name).OrderBy(name => name));
+        Assert.Equal(new[] { "Node_0", "Node_1" }, Host.NodeObjects().Select(node => node.name).OrderBy(name => name));
         Assert.Equal("Black", Tag(0));
         Assert.Equal("Empty", Tag(1));
         Assert.Equal(new Vector3(1, 2, 3), GameObject.Find("Node_1").transform.position);
@@ -70,11 +66,7 @@ public class GraphTests
     [Fact]
     public void DrawsNodesWithCollidersAndHandlersAndEachLinkOnce()
     {
-        Graph graph = Host.BuildScene();
-        graph.blackNode.AddComponent<SphereCollider>();
-        graph.graphFileName = Path.GetTempFileName();
-        File.WriteAllText(graph.graphFileName, "0,0,0,0,5,1,9\n1,2,0,0,-1,0\n");
-        graph.gameObject.SendMessage("Start");
+        Graph graph = Start("0,0,0,0,5,1,9\n1,2,0,0,-1,0\n", unstarted => unstarted.blackNode.AddComponent<SphereCollider>());
 
         GameObject unknown = GameObject.Find("Node_0");
         Assert.Equal("Empty", unknown.tag);
@@ -205,7 +197,7 @@ public class GraphTests
 
         Assert.Equal("White", Tag(0));
         Assert.Single(UnityEngine.Object.FindObjectsOfType<LineRenderer>());
-        Assert.Equal(2, NodeObjects().Length);
+        Assert.Equal(2, Host.NodeObjects().Length);
     }
 
     [Fact]
@@ -229,6 +221,6 @@ public class GraphTests
         Host.Run(graph, "edge 0.2");
 
         Assert.All(UnityEngine.Object.FindObjectsOfType<LineRenderer>(), edge => Assert.Equal(0.2f, edge.startWidth));
-        Assert.Equal(7, NodeObjects().Length);
+        Assert.Equal(7, Host.NodeObjects().Length);
     }
 }
