@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using TMPro;
 
 [System.Serializable]
@@ -64,6 +65,7 @@ public class Graph : MonoBehaviour
     
     private Dictionary<int, GraphNode> nodes = new Dictionary<int, GraphNode>();
     private List<GameObject> edges = new List<GameObject>();
+    private Material defaultEdgeMaterial;
     
     // Camera rotation variables
     private float currentRotationX = 45f;
@@ -113,6 +115,16 @@ public class Graph : MonoBehaviour
                 ParseGraphLine(line.Trim());
             }
             
+            // A link listed on only one of its nodes is drawn, so the game sees it both ways too.
+            foreach (var kvp in nodes)
+            {
+                foreach (int connectedId in kvp.Value.connections)
+                {
+                    if (nodes.ContainsKey(connectedId) && !nodes[connectedId].connections.Contains(kvp.Key))
+                        nodes[connectedId].connections.Add(kvp.Key);
+                }
+            }
+            
             Debug.Log($"Loaded {nodes.Count} nodes from {graphFileName}");
         }
         catch (System.Exception e)
@@ -137,20 +149,20 @@ public class Graph : MonoBehaviour
         try
         {
             GraphNode node = new GraphNode();
-            node.id = int.Parse(parts[0]);
+            node.id = int.Parse(parts[0], CultureInfo.InvariantCulture);
             node.position = new Vector3(
-                float.Parse(parts[1]),
-                float.Parse(parts[2]),
-                float.Parse(parts[3])
+                float.Parse(parts[1], CultureInfo.InvariantCulture),
+                float.Parse(parts[2], CultureInfo.InvariantCulture),
+                float.Parse(parts[3], CultureInfo.InvariantCulture)
             );
-            node.nodeType = int.Parse(parts[4]);
+            node.nodeType = int.Parse(parts[4], CultureInfo.InvariantCulture);
             
             // Parse connections
             for (int i = 5; i < parts.Length; i++)
             {
                 if (!string.IsNullOrEmpty(parts[i]))
                 {
-                    node.connections.Add(int.Parse(parts[i]));
+                    node.connections.Add(int.Parse(parts[i], CultureInfo.InvariantCulture));
                 }
             }
             
@@ -299,7 +311,9 @@ public class Graph : MonoBehaviour
         edgeObject.transform.parent = transform;
         
         LineRenderer line = edgeObject.AddComponent<LineRenderer>();
-        line.material = edgeMaterial != null ? edgeMaterial : CreateDefaultEdgeMaterial();
+        if (edgeMaterial == null && defaultEdgeMaterial == null)
+            defaultEdgeMaterial = CreateDefaultEdgeMaterial();
+        line.material = edgeMaterial != null ? edgeMaterial : defaultEdgeMaterial;
         line.startWidth = edgeWidth;
         line.endWidth = edgeWidth;
         line.positionCount = 2;
@@ -469,7 +483,8 @@ public class Graph : MonoBehaviour
             if (touch0.phase == TouchPhase.Moved || touch1.phase == TouchPhase.Moved)
             {
                 // Zoom based on pinch
-                if (lastMousePosition != Vector3.zero) // Using lastMousePosition to store initial touch distance
+                // In the frame a finger lands, lastMousePosition still holds an earlier drag position.
+                if (lastMousePosition != Vector3.zero && touch0.phase != TouchPhase.Began && touch1.phase != TouchPhase.Began) // Using lastMousePosition to store initial touch distance
                 {
                     float previousTouchDistance = lastMousePosition.magnitude;
                     // The pinch change is divided by screen width so zoom speed does not depend on

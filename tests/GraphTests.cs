@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -43,12 +44,22 @@ public class GraphTests
     [Fact]
     public void LoadsNodesAndSkipsCommentsShortAndBadLinesKeepingTheLastRepeat()
     {
-        Start("# id,x,y,z,type\n\n0,0,0,0,-1,1\n1,1.5,0,0,1,0\n2,2,0\n3,x,0,0,0\n1,1,2,3,0,0\n");
+        // A comma-decimal system culture still reads the file's dot decimals.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Start("# id,x,y,z,type\n\n0,0,0,0,-1,1\n1,1.5,0,0,1,0\n2,2,0\n3,x,0,0,0\n1,1,2,3.5,0,0\n");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
 
         Assert.Equal(new[] { "Node_0", "Node_1" }, Host.NodeObjects().Select(node => node.name).OrderBy(name => name));
         Assert.Equal("Black", Tag(0));
         Assert.Equal("Empty", Tag(1));
-        Assert.Equal(new Vector3(1, 2, 3), GameObject.Find("Node_1").transform.position);
+        Assert.Equal(new Vector3(1, 2, 3.5f), GameObject.Find("Node_1").transform.position);
     }
 
     [Fact]
@@ -103,6 +114,18 @@ public class GraphTests
         Assert.Equal(graph.minZoomDistance, CameraDistance(centre), 3);
 
         Host.Run(graph, "pinch 480 288");
+        Assert.Equal(graph.minZoomDistance + 2f, CameraDistance(centre), 3);
+
+        // A second finger landing while the first still moves starts a pinch without zooming.
+        Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(1000, 500) } };
+        graph.gameObject.SendMessage("Update");
+        Input.touches = new[]
+        {
+            new Touch { phase = TouchPhase.Moved, position = new Vector2(1000, 500) },
+            new Touch { phase = TouchPhase.Began, position = new Vector2(1200, 500) }
+        };
+        graph.gameObject.SendMessage("Update");
+        Host.Run(graph, "scroll 0");
         Assert.Equal(graph.minZoomDistance + 2f, CameraDistance(centre), 3);
     }
 
@@ -160,6 +183,11 @@ public class GraphTests
         Click(graph, 6, 0);
         Assert.Equal("Black", Tag(0));
         Assert.Equal("Empty", Tag(1));
+
+        // A link listed on node 0 alone still gives node 1 its liberty.
+        graph = Start("0,0,0,0,0,1\n1,1,0,0,0\n");
+        Click(graph, 1);
+        Assert.Equal("Black", Tag(1));
     }
 
     [Fact]
