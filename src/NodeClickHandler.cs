@@ -3,7 +3,7 @@ using UnityEngine;
 public class NodeClickHandler : MonoBehaviour
 {
     private Graph graph;
-    private int        nodeId;
+    private int nodeId;
 
     public void Initialize(Graph graph, int nodeId)
     {
